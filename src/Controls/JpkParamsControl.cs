@@ -66,7 +66,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
             base.OnInitialized(e);
             // SelectedReportType is read without a null check, so the loaded settings must always
             // provide a report type.
-            if(ViewModel.SelectedReportType.Key == ReportType.KR_PD)
+            if(ViewModel.SelectedReportType.Key == ReportType.JPK_KR_PD)
             {
                 ViewModel.CheckUnitTypeSelected();
             }
@@ -78,7 +78,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
             if (e)
             {
                 JpkExportParams exportParams;
-                if (ViewModel.SelectedReportType.Key == ReportType.KR_PD)
+                if (ViewModel.SelectedReportType.Key == ReportType.JPK_KR_PD)
                 {
                     exportParams = new JpkKrPdExportParams
                     {
@@ -153,7 +153,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                     RefreshLayout();
                 }
                 else if (comboBoxEdit.Name == "cbeReportType" || (comboBoxEdit.Name == "cbeStartPeriod"
-                   && ViewModel.SelectedReportType.Key != ReportType.KR_PD))
+                   && ViewModel.SelectedReportType.Key != ReportType.JPK_KR_PD))
                 {
                     // A start-period change for KR_PD does not rebuild the panel.
                     RefreshLayout();
@@ -179,30 +179,30 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                 // A report type not listed here leaves the panel empty.
                 switch (item.Key)
                 {
-                    case ReportType.KR:
+                    case ReportType.JPK_KR:
                         InnerItems.Items.Add(new DateTypeControl());
                         InnerItems.Items.Add(new DateControl());
                         InnerItems.Items.Add(new CorrectionControl());
                         break;
-                    case ReportType.ATP:
+                    case ReportType.JPK_MAG:
                         InnerItems.Items.Add(new DateControl());
                         InnerItems.Items.Add(new InventoryControl());
                         InnerItems.Items.Add(new CorrectionControl());
                         break;
-                    case ReportType.VAT:
+                    case ReportType.JPK_VAT:
                     case ReportType.VAT_10:
                     case ReportType.VAT_14:
                         InnerItems.Items.Add(new DatePeriodsControl());
                         InnerItems.Items.Add(new CorrectionControl());
                         InnerItems.Items.Add(new DataBufferControl());
                         break;
-                    case ReportType.KR_PD:
+                    case ReportType.JPK_KR_PD:
                         InnerItems.Items.Add(new FiscalYearControl());
                         InnerItems.Items.Add(new TaxYearControl());
                         InnerItems.Items.Add(new CorrectionControl());
                         InnerItems.Items.Add(new DataBufferControl());
                         break;
-                    case ReportType.PKPIR:
+                    case ReportType.JPK_KPiR:
                         InnerItems.Items.Add(new DatePeriodsControl());
                         // Only one correction control is shown: the sequence variant when the view
                         // model requires a sequence, otherwise the plain one.
@@ -212,8 +212,8 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                             InnerItems.Items.Add(new CorrectionControl());
                         InnerItems.Items.Add(new DataBufferControl());
                         break;
-                    case ReportType.V7M:
-                    case ReportType.ZON:
+                    case ReportType.JPK_V7M:
+                    case ReportType.JPK_V7D:
                         InnerItems.Items.Add(new DatePeriodControl());
                         InnerItems.Items.Add(new DataBufferControl());
                         if (ViewModel.IsSequenceRequired())
@@ -231,7 +231,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                             InnerItems.Items.Add(new NaturalPersonControl());
                         InnerItems.Items.Add(new TelephoneAndEmailControl());
                         break;
-                    case ReportType.WB:
+                    case ReportType.JPK_WB:
                         InnerItems.Items.Add(new DateControl());
                         InnerItems.Items.Add(new CorrectionControl());
                         InnerItems.Items.Add(new DataBufferControl());
@@ -276,7 +276,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
         {
 
             JpkExportParams exportParams;
-            if (ViewModel.SelectedReportType.Key == ReportType.KR_PD)
+            if (ViewModel.SelectedReportType.Key == ReportType.JPK_KR_PD)
             {
                 exportParams = new JpkKrPdExportParams
                 {
@@ -300,7 +300,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
             }
             // A running KR_PD generation is checked before any validation. The form then closes as
             // not valid and nothing is saved.
-            if (ViewModel.SelectedReportType.Key == ReportType.KR_PD && _jpkExportUIService.IsJpkReportExportPending)
+            if (ViewModel.SelectedReportType.Key == ReportType.JPK_KR_PD && _jpkExportUIService.IsJpkReportExportPending)
             {
                 ShowExportingJpkDialog();
                 viewModel.IsValid = false;

@@ -252,6 +252,7 @@ namespace Sage.PL.JPK.ViewLayer.Services
                     break;
                 case ReportType.JPK_VAT:
                 case ReportType.JPK_V7K:
+                case ReportType.JPK_FA:
                     {
                         // Set before GetCurrencies receives reportParams, for the same reason.
                         reportParams.DateType = model.SelectedDateType.Key;
@@ -260,8 +261,8 @@ namespace Sage.PL.JPK.ViewLayer.Services
                         var currenciesExist = false;
                         MessageBoxResult userAnswer = MessageBoxResult.No;
                         bool missingData = false;
-                        // Both case labels make isJPKVatRequest true, so the loop adds at most one
-                        // entry, with an empty Waluta. An empty currency list adds none.
+                        // For JPK_VAT and JPK_V7K the loop adds at most one entry, with an empty
+                        // Waluta; JPK_FA gets one entry per currency. An empty currency list adds none.
                         for (int i = 0; i < currencies.Count() || missingData; i++)
                         {
                             if (missingData)
