@@ -12,7 +12,7 @@ namespace Example
 {
     /// <summary>
     /// Does what the host program does: builds the JPK services with its own (here: stand-in) services and
-    /// opens the parameters window. Ends once no window is open and no export runs.
+    /// opens the parameters window. Ends once the window is closed and no export runs.
     /// </summary>
     internal static class Program
     {
@@ -29,21 +29,24 @@ namespace Example
                 new JpkSubjectRepository(), null, new DeclarationRepository(), exportUIService, new ApplicationInfo(), dialogProvider,
                 jpkToXmlExportService, new JpkFinancialYearProvider(), formsNavigator);
 
-            app.Startup += (sender, e) => parametersUIService.ShowParamsWindow(new JpkParamsViewArgs
+            app.Startup += (sender, e) =>
             {
-                systemName = "Przykładowy program księgowy 1.0",
-                helpParams = new HelpParams { ModuleCode = "JPK", ProductLine = "Przykład", VersionString = "1.0" },
-                reportTypeToShow = ReportTypeToShow.Parameters
-            });
-            var shutdownTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
-            shutdownTimer.Tick += (sender, e) =>
-            {
-                if (app.Windows.Count == 0 && !exportUIService.IsJpkReportExportPending)
+                parametersUIService.ShowParamsWindow(new JpkParamsViewArgs
                 {
-                    app.Shutdown();
-                }
+                    systemName = "Przykładowy program księgowy 1.0",
+                    helpParams = new HelpParams { ModuleCode = "JPK", ProductLine = "Przykład", VersionString = "1.0" },
+                    reportTypeToShow = ReportTypeToShow.Parameters
+                });
+                var shutdownTimer = new DispatcherTimer { Interval = TimeSpan.FromSeconds(1) };
+                shutdownTimer.Tick += (timer, tick) =>
+                {
+                    if (!parametersUIService.IsParamsWindowVisible && !exportUIService.IsJpkReportExportPending)
+                    {
+                        app.Shutdown();
+                    }
+                };
+                shutdownTimer.Start();
             };
-            shutdownTimer.Start();
             app.Run();
         }
     }

@@ -55,7 +55,8 @@ namespace Sage.PL.Common.Styles.Generic.Behaviors
         public static bool ActivateView(this DependencyObject view)
         {
             var window = Window.GetWindow(view);
-            return window != null && window.Activate();
+            window?.Activate();
+            return window != null;
         }
     }
 }

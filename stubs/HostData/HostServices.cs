@@ -59,7 +59,7 @@ namespace HostData
         }
     }
 
-    /// <summary>Appends to the control file, each line prefixed by its message type.</summary>
+    /// <summary>Appends to the control file, each line prefixed by its message's type.</summary>
     public class WorkResultsLogger : IWorkResultsLogger
     {
         private string logFilePath;
@@ -74,7 +74,7 @@ namespace HostData
             string prefix = messageType == MessageType.Error ? "Błąd: "
                 : messageType == MessageType.Warning ? "Ostrzeżenie: "
                 : messageType == MessageType.Information ? "Informacja: " : "";
-            File.AppendAllText(logFilePath, prefix + message + Environment.NewLine);
+            File.AppendAllLines(logFilePath, message.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Select(line => prefix + line));
         }
     }
 

@@ -97,10 +97,6 @@ namespace HostData
         public IEnumerable<ValidationMessage> ValidateSettingsForJpkExport(JpkExportParams exportParams)
         {
             var messages = new List<ValidationMessage>();
-            if (exportParams.DataOd > exportParams.DataDo)
-            {
-                messages.Add(new ValidationMessage(MessageType.Error, "Data początkowa jest późniejsza niż data końcowa."));
-            }
             if (exportParams.Type == ReportType.JPK_KR_PD && string.IsNullOrEmpty(UnitType))
             {
                 messages.Add(new ValidationMessage(MessageType.Error, "Generowanie pliku JPK_KR_PD wymaga wskazania typu jednostki w ustawieniach JPK_KR_PD."));
