@@ -20,7 +20,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
 
         private void lbInventories_Loaded(object sender, RoutedEventArgs e)
         {
-            foreach (var inventory in ViewModel.SelectedInventories.ToList())
+            foreach (var inventory in ViewModel.SelectedInventories)
             {
                 lbInventories.SelectedItems.Add(inventory);
             }
