@@ -1,5 +1,5 @@
 // Stand-in for the host program's JPK export engine: writes a sample report of the period's documents,
-// keeps the report register (RDF) in memory and validates the file against the sample schema in Resources.
+// gives each recorded report a new id and validates the file against the sample schema in Resources.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -21,8 +21,6 @@ namespace HostData
 
         /// <summary>The unit type of the JPK_KR_PD settings; none until the user gives one.</summary>
         public string UnitType { get; set; }
-
-        public List<JpkReportRecord> Register { get; } = new List<JpkReportRecord>();
 
         public JpkReportRecord ExportJpkReportToXml(JpkExportParams exportParams, Stream output, Action<int, string, MessageType> progressReported)
         {
@@ -63,7 +61,6 @@ namespace HostData
         public void SaveReportInRDF(JpkReportRecord jpkRecord, Action<int, string, MessageType> progressReported)
         {
             jpkRecord.JpkReportRecordGuid = Guid.NewGuid();
-            Register.Add(jpkRecord);
             progressReported(100, "Zapisano informację o raporcie " + jpkRecord.FileName, MessageType.Information);
         }
 
