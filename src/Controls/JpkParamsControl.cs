@@ -12,6 +12,7 @@ using Sage.PL.JPK.ApplicationLayer.Helpers;
 using Sage.PL.JPK.ApplicationLayer.Interface;
 using Sage.PL.JPK.ViewLayer.ViewModels;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -115,7 +116,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                                     .SetTitle(_applicationInfo.ProductNameWithLine)
                                     .SetMessage(MessageType.Question, sb.ToString())
                                     .AddButtons(
-                                        DialogButton.Yes.SetPrimary(true).SetPrimary(true).SetDefault(true),
+                                        DialogButton.Yes.SetPrimary(true).SetDefault(true),
                                         DialogButton.No)
                                     .CreateDialog()
                                     .ShowDialog();
@@ -175,7 +176,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                     return;
                 // The combo items are assumed to be KeyValuePair<ReportType, string>; Value is the
                 // display text.
-                var item = (System.Collections.Generic.KeyValuePair<ReportType, string>)cbeReportType.SelectedItem;
+                var item = (KeyValuePair<ReportType, string>)cbeReportType.SelectedItem;
                 // A report type not listed here leaves the panel empty.
                 switch (item.Key)
                 {
@@ -324,7 +325,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                              .SetTitle(_applicationInfo.ProductNameWithLine)
                              .SetMessage(MessageType.Information, "W wybranym okresie nie zarejestrowano danych.")
                              .AddButtons(
-                                DialogButton.OK.SetPrimary(true).SetPrimary(true).SetDefault(true))
+                                DialogButton.OK.SetPrimary(true).SetDefault(true))
                              .CreateDialog()
                              .ShowDialog();
                     // Keeps the form open so the user can pick another period.
@@ -354,7 +355,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                 var result = ShowDialogOnlyWarning(messages);
                 // A null result, meaning no provider or a dismissed dialog, counts as not
                 // confirmed, so only OK continues.
-                validSettings = result == DialogButton.Type.OK ? true : false;
+                validSettings = result == DialogButton.Type.OK;
             }
 
             return validSettings;
@@ -365,7 +366,7 @@ namespace Sage.PL.JPK.ViewLayer.Controls
             _dynamicDialogProvider?.CreateBuilder()
                      .SetMessage(MessageType.Information, "Kolejne uruchomienie procesu generowania JPK_KR_PD jest niemożliwe")
                      .AddButtons(
-                        DialogButton.OK.SetPrimary(true).SetPrimary(true).SetDefault(true),
+                        DialogButton.OK.SetPrimary(true).SetDefault(true),
                         DialogButton.Cancel.SetText("Pokaż proces").OnClick(b =>
                         {
                             // Takes the first window whose content is a DynamicDialogBox.
@@ -387,13 +388,13 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                      .ShowDialog();
         }
 
-        private void ShowDialogWithError(System.Collections.Generic.List<SummaryInformation> messages)
+        private void ShowDialogWithError(List<SummaryInformation> messages)
         {
             _dynamicDialogProvider?.CreateBuilder()
                         .SetTitle("Kontrola poprawności danych")
                         .AddSummaryInformations(messages.ToArray())
                         .AddButtons(
-                           DialogButton.OK.SetPrimary(true).SetPrimary(true).SetDefault(true),
+                           DialogButton.OK.SetPrimary(true).SetDefault(true),
                            DialogButton.CopyToClipboard.OnClick(b =>
                            {
                                StringBuilder sb = new StringBuilder();
@@ -407,13 +408,13 @@ namespace Sage.PL.JPK.ViewLayer.Controls
                         .ShowDialog();
         }
 
-        private DialogButton.Type? ShowDialogOnlyWarning(System.Collections.Generic.List<SummaryInformation> messages)
+        private DialogButton.Type? ShowDialogOnlyWarning(List<SummaryInformation> messages)
         {
             return _dynamicDialogProvider?.CreateBuilder()
                              .SetTitle("Kontrola poprawności")
                              .AddSummaryInformations(messages.ToArray())
                              .AddButtons(
-                             DialogButton.OK.SetText("Kontynuuj").SetPrimary(true).SetPrimary(true).SetDefault(true),
+                             DialogButton.OK.SetText("Kontynuuj").SetPrimary(true).SetDefault(true),
                             DialogButton.Cancel,
                             DialogButton.CopyToClipboard.OnClick(b =>
                             {
