@@ -173,12 +173,11 @@ namespace Sage.PL.JPK.ViewLayer.Services
             var paramsList = GetExportParamsList();
             // ShowGUI is set on every set, including the one passed to the separate service.
             paramsList.ForEach(p => p.ShowGUI = true);
-            var reportTypeEntry = model.SelectedReportType;
-            // For this type GetExportParamsList adds exactly one JpkKrPdExportParams, so First and
-            // the cast hold. It goes to the service that only the full constructor sets.
-            if (reportTypeEntry.Key == ReportType.JPK_KR_PD)
+            // For this type GetExportParamsList adds exactly one JpkKrPdExportParams, so First
+            // holds. It goes to the service that only the full constructor sets.
+            if (model.SelectedReportType.Key == ReportType.JPK_KR_PD)
             {
-                this._jpkToXmlExportUIService.ExportToXML(paramsList.First() as JpkKrPdExportParams);
+                this._jpkToXmlExportUIService.ExportToXML(paramsList.First());
                 return;
             }
             bool isCanceled;
@@ -258,7 +257,6 @@ namespace Sage.PL.JPK.ViewLayer.Services
                         reportParams.DateType = model.SelectedDateType.Key;
                         var currencies = attendant.GetCurrencies(reportParams);
                         var isJPKVatRequest = reportParams.Type == ReportType.JPK_VAT || reportParams.Type == ReportType.JPK_V7K;
-                        var currenciesExist = false;
                         MessageBoxResult userAnswer = MessageBoxResult.No;
                         bool missingData = false;
                         // For JPK_VAT and JPK_V7K the loop adds at most one entry, with an empty
