@@ -64,9 +64,8 @@ namespace Sage.PL.JPK.ViewLayer.Services
             (string xmlFilePath, string xlsxFilePath, string controlFilePath) = GetOutputFileNames(exportParams);
             // Set before the first Log call so every step writes to this report's control file.
             _workResultsLogger.SetLogFilePath(controlFilePath);
-            IDialogDefinitionViewModel<IDialogButton> dialogDefinitionViewModel = null;
             var builder = _dynamicDialogProvider?.CreateBuilder();
-            dialogDefinitionViewModel = builder?.ViewModel;
+            IDialogDefinitionViewModel<IDialogButton> dialogDefinitionViewModel = builder?.ViewModel;
             ShowProgressDialog(summary, progress, dialogDefinitionViewModel, builder);
 
             // ExportToXML returns as soon as the progress dialog is shown. The results are kept in
@@ -92,7 +91,7 @@ namespace Sage.PL.JPK.ViewLayer.Services
 
                         SetProgress(progressValue, dialogDefinitionViewModel);
                         AddSummaryInformation(summary, message, messageType, dialogDefinitionViewModel);
-                    };
+                    }
 
                     // OpenOrCreate only ever meets a new file here, because GetOutputFileNames
                     // loops until none of the three paths exist. The stream is closed before
@@ -124,7 +123,7 @@ namespace Sage.PL.JPK.ViewLayer.Services
                         _jpkToXmlExportService.SaveReportInRDF(jpkRecord, progressReportedAction);
                         isReportSavedInRDF = true;
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         _workResultsLogger.Log(MessageType.Error, "Wystąpił błąd podczas zapisu informacji o raporcie JPK do RDF.");
                         IsJpkReportExportPending = false;
